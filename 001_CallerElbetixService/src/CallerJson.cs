@@ -162,8 +162,8 @@ namespace CallerElbetixService
 
                 MqEventLog.LogError("On Factory");
                 // WebHttpBehavior is what makes the channel send plain HTTP/REST requests instead
-                // of SOAP messages.
-                var serviceEndpoint = new ServiceEndpoint(ContractDescription.GetContract(typeof(ElbetixServiceContract)), new WebHttpBinding(), new EndpointAddress(sMsg + "/Token/TokenService/"));
+                // of SOAP messages. The contract's UriTemplate adds the token path to the address.
+                var serviceEndpoint = new ServiceEndpoint(ContractDescription.GetContract(typeof(ElbetixServiceContract)), new WebHttpBinding(), new EndpointAddress(sMsg));
                 MqEventLog.LogInformation("Set Behavior");
                 serviceEndpoint.Behaviors.Add(new WebHttpBehavior());
 
@@ -172,12 +172,11 @@ namespace CallerElbetixService
                 MqEventLog.LogInformation("Create Channel");
                 var proxy = factory.CreateChannel();
 
-                // The serializer is built for Credentials but is given a TokenCredentials, so
-                // WriteObject succeeds only if that type is known to this serializer.
+                // The serializer is built for Credentials and is given a Credentials.
                 var serializer = new DataContractJsonSerializer(typeof(Credentials));
                 using (var stream = new MemoryStream())
                 {
-                    serializer.WriteObject(stream, new ProxyElbetix.Entities.TokenCredentials { user = "sampleuser", password = @"<password>" });
+                    serializer.WriteObject(stream, new Credentials { user = "sampleuser", password = @"<password>" });
                     json = Encoding.Default.GetString(stream.ToArray());
                 }
 

@@ -88,7 +88,7 @@ namespace CallerElbetixService
         }
 
         /// <summary>
-        /// NEEDTOKEN always forces a new token. For any other status an existing non-null token is
+        /// Expired always forces a new token. For any other status an existing non-null token is
         /// accepted without contacting the server, and an empty string still counts as present.
         /// </summary>
         public bool ValidateSession(SessionStatus status)
@@ -99,7 +99,7 @@ namespace CallerElbetixService
             {
                 MqEventLog.LogInformation("RESTServiceCaller.ValidateSession Starting Status:\n" + status.ToString(), MqEventLog.EventLogLevel.NEWLINE_BEFORE_AFTER);
 
-                if (status == SessionStatus.NEEDTOKEN)
+                if (status == SessionStatus.Expired)
                 {
                     bReturn = SetSessionToken(ref response);
                 }

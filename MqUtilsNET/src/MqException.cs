@@ -1,0 +1,19 @@
+using System;
+
+namespace MqUtilsNET
+{
+    /// <summary>
+    /// The utility library's exception; Wrap keeps the original as InnerException.
+    /// </summary>
+    public class MqException : Exception
+    {
+        public MqException(string message, Exception innerException) : base(message, innerException)
+        {
+        }
+
+        public static MqException Wrap(Exception exception)
+        {
+            return new MqException(exception.Message, exception);
+        }
+    }
+}
