@@ -18,7 +18,7 @@ using Newtonsoft.Json.Linq;
 
 namespace StubServer
 {
-    public class StubServer
+    public class StubServer : IDisposable
     {
         private readonly Dictionary<string, string> _users = new Dictionary<string, string>();
         private readonly ConcurrentDictionary<string, bool> _issuedCodes = new ConcurrentDictionary<string, bool>();
@@ -36,7 +36,7 @@ namespace StubServer
 
         /// <summary>
         /// Parses the arguments and starts listening on 127.0.0.1 at --port; requests are served
-        /// on pool threads until Stop.
+        /// on pool threads until Dispose.
         /// </summary>
         public static StubServer Start(string[] args)
         {
@@ -62,7 +62,7 @@ namespace StubServer
             return server;
         }
 
-        public void Stop()
+        public void Dispose()
         {
             _listener.Close();
         }
