@@ -10,7 +10,7 @@ using Google.Apis.Auth.OAuth2.Mvc;
 using Google.Apis.Auth.OAuth2.Responses;
 using Google.Apis.Auth.OAuth2.Web;
 using Google.Apis.Logging;
-using Google.ApplicationContext;
+using Google;
 
 using MqUtilsNET;
 using Google.Apis.Auth.OAuth2.Mvc.Filters;

@@ -24,7 +24,28 @@ namespace ServiceCensusCore.Controllers
             IList<MobileDevice> mobilesDevices = null;
             try
             {
-                return Json(new { Success = true, Message = "Now you can close this window"}, JsonRequestBehavior.AllowGet);
+                ActionResult ret;
+                MqCensusSessionCore MqCensusSessionCore = new MqCensusSessionCore();
+                VNLogonInfoFile info = new VNLogonInfoFile(VNLogonInfoFile.GetServiceLogonInfoFile());
+
+                MqCensusSessionCore.OpenTrustedSession(info.User, info.CenSessionFile, "TRUSTED_SESSION_KEY_PLACEHOLDER");
+
+                GSuiteClient client = new GSuiteClient();
+                StandardResponse serviceResponse = await client.OpenDirectoryService(MqCensusSessionCore, this);
+
+                if (serviceResponse.Result)
+                {
+                    mobilesDevices = client.GetMobileDevicesForImport(MqCensusSessionCore, userName);
+
+                    ret = Json(new { Success = true, Message = "Now you can close this window"}, JsonRequestBehavior.AllowGet);
+                }
+                else
+                {
+                    ret = Redirect(serviceResponse.Redirect);
+                }
+
+                MqCensusSessionCore.CloseSession();
+                return ret;
             }
             catch (Exception)
             {
