@@ -17,23 +17,44 @@ namespace BackEnd.Tests
     {
         /// <summary>
         /// Under Mono, System.Web started outside a host takes ConfigurationManager over and answers
-        /// from machine.config, and FormsAuthentication wants the paths a host gives. So the tests
-        /// give those paths, start System.Web once, and hand ConfigurationManager its own
+        /// from machine.config: start System.Web once and hand ConfigurationManager its own
         /// configuration back.
         /// </summary>
         [System.Runtime.CompilerServices.ModuleInitializer]
         internal static void Start()
         {
-            var domain = AppDomain.CurrentDomain;
-            domain.SetData(".appPath", domain.BaseDirectory);
-            domain.SetData(".appVPath", "/connect");
-            domain.SetData(".appId", "BackEnd.Tests");
-            domain.SetData(".hostingVirtualPath", "/connect");
-            domain.SetData(".hostingInstallDir", Path.GetDirectoryName(typeof(object).Assembly.Location));
             var configSystem = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
             var own = ConfigurationManager.AppSettings != null ? configSystem.GetValue(null) : null;
             HttpUtility.UrlEncode(" ");
             configSystem.SetValue(null, own);
+        }
+
+        /// <summary>
+        /// Runs the action with the application paths that a host gives and an HttpContext.Current,
+        /// as FormsAuthentication wants them.
+        /// </summary>
+        internal static void Hosted(string url, Action action)
+        {
+            var domain = AppDomain.CurrentDomain;
+            var paths = new[] { ".appPath", domain.BaseDirectory, ".appVPath", "/connect", ".hostingVirtualPath", "/connect",
+                ".appId", "BackEnd.Tests", ".hostingInstallDir", Path.GetDirectoryName(typeof(object).Assembly.Location) };
+            for (int i = 0; i < paths.Length; i += 2)
+            {
+                domain.SetData(paths[i], paths[i + 1]);
+            }
+            HttpContext.Current = new HttpContext(new HttpRequest("", url, ""), new HttpResponse(new StringWriter()));
+            try
+            {
+                action();
+            }
+            finally
+            {
+                HttpContext.Current = null;
+                for (int i = 0; i < paths.Length; i += 2)
+                {
+                    domain.SetData(paths[i], null);
+                }
+            }
         }
     }
 }

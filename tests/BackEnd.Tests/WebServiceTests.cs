@@ -267,16 +267,11 @@ namespace BackEnd.Tests
             {
                 var context = await SignedIn();
                 await GSuite(context).SyncUsers();
-                HttpContext.Current = new HttpContext(new HttpRequest("", App, ""), new HttpResponse(new StringWriter()));
-                try
+                MonoWebHost.Hosted(App, () =>
                 {
                     Assert.Equal(App + "?user=ana%40example.com", GSuite(context).LogOn().Url);
                     Assert.Equal(FormsAuthentication.FormsCookieName, HttpContext.Current.Response.Cookies[0].Name);
-                }
-                finally
-                {
-                    HttpContext.Current = null;
-                }
+                });
                 Assert.Equal(App, GSuite(new FakeContext(App + "GSuite/LogOn")).LogOn().Url);
             }
         }
