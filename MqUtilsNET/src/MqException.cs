@@ -7,7 +7,7 @@ namespace MqUtilsNET
     /// </summary>
     public class MqException : Exception
     {
-        public MqException(string message, Exception innerException) : base(message, innerException)
+        private MqException(string message, Exception innerException) : base(message, innerException)
         {
         }
 

@@ -79,6 +79,16 @@ namespace Google.Apis.Admin.Directory.directory_v1
         }
     }
 
+    public abstract class DirectoryResource
+    {
+        internal readonly DirectoryData _data;
+
+        internal DirectoryResource(DirectoryData data)
+        {
+            _data = data;
+        }
+    }
+
     public class DirectoryRequest<T>
     {
         private readonly Func<T> _execute;
@@ -88,19 +98,16 @@ namespace Google.Apis.Admin.Directory.directory_v1
             _execute = execute;
         }
 
-        public virtual T Execute()
+        public T Execute()
         {
             return _execute();
         }
     }
 
-    public class GroupsResource
+    public class GroupsResource : DirectoryResource
     {
-        private readonly DirectoryData _data;
-
-        internal GroupsResource(DirectoryData data)
+        internal GroupsResource(DirectoryData data) : base(data)
         {
-            _data = data;
         }
 
         public ListRequest List()
@@ -134,13 +141,10 @@ namespace Google.Apis.Admin.Directory.directory_v1
         }
     }
 
-    public class DomainsResource
+    public class DomainsResource : DirectoryResource
     {
-        private readonly DirectoryData _data;
-
-        internal DomainsResource(DirectoryData data)
+        internal DomainsResource(DirectoryData data) : base(data)
         {
-            _data = data;
         }
 
         public DirectoryRequest<Domains2> List(string customer)
@@ -149,13 +153,10 @@ namespace Google.Apis.Admin.Directory.directory_v1
         }
     }
 
-    public class OrgunitsResource
+    public class OrgunitsResource : DirectoryResource
     {
-        private readonly DirectoryData _data;
-
-        internal OrgunitsResource(DirectoryData data)
+        internal OrgunitsResource(DirectoryData data) : base(data)
         {
-            _data = data;
         }
 
         public DirectoryRequest<OrgUnits> List(string customerId)
@@ -164,13 +165,10 @@ namespace Google.Apis.Admin.Directory.directory_v1
         }
     }
 
-    public class ChromeosdevicesResource
+    public class ChromeosdevicesResource : DirectoryResource
     {
-        private readonly DirectoryData _data;
-
-        internal ChromeosdevicesResource(DirectoryData data)
+        internal ChromeosdevicesResource(DirectoryData data) : base(data)
         {
-            _data = data;
         }
 
         public DirectoryRequest<ChromeOsDevices> List(string customerId)
@@ -230,13 +228,10 @@ namespace Google.Apis.Admin.Directory.directory_v1
         }
     }
 
-    public class UsersResource
+    public class UsersResource : DirectoryResource
     {
-        private readonly DirectoryData _data;
-
-        internal UsersResource(DirectoryData data)
+        internal UsersResource(DirectoryData data) : base(data)
         {
-            _data = data;
         }
 
         public ListRequest List()
@@ -254,13 +249,10 @@ namespace Google.Apis.Admin.Directory.directory_v1
         }
     }
 
-    public class MobiledevicesResource
+    public class MobiledevicesResource : DirectoryResource
     {
-        private readonly DirectoryData _data;
-
-        internal MobiledevicesResource(DirectoryData data)
+        internal MobiledevicesResource(DirectoryData data) : base(data)
         {
-            _data = data;
         }
 
         public ListRequest List(string customerId)
