@@ -89,7 +89,7 @@ namespace GSuiteAPI
 
         public bool SyncOUs(MqCensusSessionCore session)
         {
-            try
+            return Succeeds(() =>
             {
                 var units = _directory.Orgunits.List(Customer).Execute().OrganizationUnits ?? new List<OrgUnit>();
                 var table = EmptyTable(session, "OrganizationalUnit", "OrgUnitPath", "Name", "Description");
@@ -97,13 +97,7 @@ namespace GSuiteAPI
                 {
                     table.Rows.Add(unit.OrgUnitPath, unit.Name, unit.Description);
                 }
-                return true;
-            }
-            catch (Exception ex)
-            {
-                MqEventLog.LogError(ex);
-                return false;
-            }
+            });
         }
 
         public IList<ChromeOsDevice> GetDevicesForImport(MqCensusSessionCore session)
@@ -147,11 +141,14 @@ namespace GSuiteAPI
             }
         }
 
-        public bool UpdateDevicesOU(string[] devices, string ou)
+        /// <summary>
+        /// True when the action ran; its failure is logged.
+        /// </summary>
+        private static bool Succeeds(Action action)
         {
             try
             {
-                _directory.Chromeosdevices.MoveDevicesToOu(new ChromeOsMoveDevicesToOu { DeviceIds = devices }, Customer, ou).Execute();
+                action();
                 return true;
             }
             catch (Exception ex)
@@ -161,18 +158,14 @@ namespace GSuiteAPI
             }
         }
 
+        public bool UpdateDevicesOU(string[] devices, string ou)
+        {
+            return Succeeds(() => _directory.Chromeosdevices.MoveDevicesToOu(new ChromeOsMoveDevicesToOu { DeviceIds = devices }, Customer, ou).Execute());
+        }
+
         public bool DisableDevice(string deviceId)
         {
-            try
-            {
-                _directory.Chromeosdevices.Action(new ChromeOsDeviceAction { Action = "disable" }, Customer, deviceId).Execute();
-                return true;
-            }
-            catch (Exception ex)
-            {
-                MqEventLog.LogError(ex);
-                return false;
-            }
+            return Succeeds(() => _directory.Chromeosdevices.Action(new ChromeOsDeviceAction { Action = "disable" }, Customer, deviceId).Execute());
         }
 
         /// <summary>
@@ -180,17 +173,8 @@ namespace GSuiteAPI
         /// </summary>
         public bool UpdateDevice(AssetBase asset)
         {
-            try
-            {
-                var device = new ChromeOsDevice { AnnotatedAssetId = asset.AssetTag, AnnotatedLocation = asset.Location, AnnotatedUser = asset.UserName, Notes = asset.Comments };
-                _directory.Chromeosdevices.Patch(device, Customer, asset.ExternalID).Execute();
-                return true;
-            }
-            catch (Exception ex)
-            {
-                MqEventLog.LogError(ex);
-                return false;
-            }
+            var device = new ChromeOsDevice { AnnotatedAssetId = asset.AssetTag, AnnotatedLocation = asset.Location, AnnotatedUser = asset.UserName, Notes = asset.Comments };
+            return Succeeds(() => _directory.Chromeosdevices.Patch(device, Customer, asset.ExternalID).Execute());
         }
 
         /// <summary>
@@ -226,20 +210,14 @@ namespace GSuiteAPI
         /// </summary>
         public bool Reset(MqCensusSessionCore session)
         {
-            try
+            return Succeeds(() =>
             {
                 foreach (var name in new[] { "OrganizationalUnit", "ChromeOSDevice", "MobileDevice" })
                 {
                     session.GetTable(name).Rows.Clear();
                 }
                 AuthResources.AppFlowMetadata.Flow.DataStore.ClearAsync().Wait();
-                return true;
-            }
-            catch (Exception ex)
-            {
-                MqEventLog.LogError(ex);
-                return false;
-            }
+            });
         }
 
         /// <summary>
