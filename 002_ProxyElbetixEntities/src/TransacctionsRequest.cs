@@ -54,9 +54,11 @@ namespace ProxyElbetix.Entities
         public ValidationResult ValidateRequest()
         {
             _validationResult = new ValidationResult();
-            // Parsing here happens before any check, so a null or non-numeric maximum amount
-            // throws instead of producing an error message.
-            MqEventLog.LogInformation("Validate Monto Maximo: " + (double.Parse(montoMaximo) > double.Parse("9999999999999.99")).ToString());
+            // A missing, empty or non-numeric amount gives an error message instead of throwing; a
+            // missing minimum counts as zero, as Convert.ToDouble reads it.
+            double minimo = 0, maximo;
+            bool montosNumericos = (montoMinimo == null || double.TryParse(montoMinimo, out minimo)) & double.TryParse(montoMaximo, out maximo);
+            MqEventLog.LogInformation("Validate Monto Maximo: " + (maximo > 9999999999999.99).ToString());
             if (string.IsNullOrEmpty(idCliente))
             {
                 _validationResult.WithErrors("No se recibió el número de cliente");
@@ -65,19 +67,23 @@ namespace ProxyElbetix.Entities
             {
                 _validationResult.WithErrors("No se recibió el número de cuenta");
             }
-            if (Convert.ToDouble(montoMinimo) > 9999999999999.99)
+            if (!montosNumericos)
+            {
+                _validationResult.WithErrors("Favor de revisar los montos, estos deben ser numéricos");
+            }
+            if (minimo > 9999999999999.99)
             {
                 _validationResult.WithErrors("Favor de revisar los montos, estos no pueden ser mayores a 9999999999999.99");
             }
-            if (double.Parse(montoMaximo) > double.Parse("9999999999999.99"))
+            if (maximo > 9999999999999.99)
             {
                 _validationResult.WithErrors("Favor de revisar los montos, estos no pueden ser mayores a 9999999999999.99");
             }
-            if (Convert.ToDouble(montoMinimo) < 0)
+            if (minimo < 0)
             {
                 _validationResult.WithErrors("Favor de revisar los montos, estos no pueden ser menores a cero");
             }
-            if (Convert.ToDouble(montoMaximo) < 0)
+            if (maximo < 0)
             {
                 _validationResult.WithErrors("Favor de revisar los montos, estos no pueden ser menores a cero");
             }

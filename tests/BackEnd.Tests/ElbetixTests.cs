@@ -18,7 +18,7 @@ namespace BackEnd.Tests
     internal static class Stub
     {
         public const string Url = "http://127.0.0.1:18093";
-        public static readonly string[] ExampleUsers = { "exampleuser:<password>", "sampleuser:<password>", "<SERVICE_USER>:<SERVICE_PASSWORD>" };
+        public static readonly string[] ExampleUsers = { "exampleuser:<password>", "sampleuser:<password>", "census-backend:census-backend-secret" };
 
         public static StubServer.StubServer Start(params string[] users)
         {
@@ -160,7 +160,11 @@ namespace BackEnd.Tests
             var messages = outOfRange.ValidateRequest().Messages;
             Assert.Contains("mayores a 9999999999999.99", messages);
             Assert.Contains("menores a cero", messages);
-            Assert.ThrowsAny<Exception>(() => new TransacctionsRequest().ValidateRequest());
+            Assert.Contains("deben ser numéricos", new TransacctionsRequest().ValidateRequest().Messages);
+            var notNumbers = Valid();
+            notNumbers.montoMinimo = "";
+            notNumbers.montoMaximo = "diez";
+            Assert.Equal(Environment.NewLine + "Favor de revisar los montos, estos deben ser numéricos", notNumbers.ValidateRequest().Messages);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using ProxyElbetix.Entities;
+using System.Web.Configuration;
 
 namespace ProxyElbetix.Entities.Helpers
 {
@@ -7,11 +8,14 @@ namespace ProxyElbetix.Entities.Helpers
     /// </summary>
     public static class SessionResources
     {
+        const string SETTING_WS_BACKEND_USER = "WSBackendUser";
+        const string SETTING_WS_BACKEND_PASSWORD = "WSBackendPassword";
+
         public static string Token { get; set; }
 
         /// <summary>
-        /// Builds a new credentials object on every read, holding the fixed service user and
-        /// password.
+        /// Builds a new credentials object on every read, holding the service user and password
+        /// of the WSBackendUser and WSBackendPassword app settings.
         /// </summary>
         public static TokenCredentials Credentials
         {
@@ -19,8 +23,8 @@ namespace ProxyElbetix.Entities.Helpers
             {
                 var credentials = new TokenCredentials();
 
-                credentials.user = "<SERVICE_USER>";
-                credentials.password = "<SERVICE_PASSWORD>";
+                credentials.user = WebConfigurationManager.AppSettings[SETTING_WS_BACKEND_USER];
+                credentials.password = WebConfigurationManager.AppSettings[SETTING_WS_BACKEND_PASSWORD];
 
                 return credentials;
             }
