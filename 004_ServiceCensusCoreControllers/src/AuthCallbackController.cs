@@ -108,7 +108,7 @@ namespace ServiceCensusCore.Controllers
 
                 // Exchange the code for a token response and get the custom redirect
                 var response
-                    = await Flow.ExchangeCodeForTokenAsync(UserId, authorizationCode.Code, url, CancellationToken.None).ConfigureAwait(false);
+                    = await Flow.ExchangeCodeForTokenAsync(UserId, authorizationCode.Code, url, taskCancellationToken).ConfigureAwait(false);
                 var redirectUri
                   = await AuthWebUtility.ExtracRedirectFromState(
                       Flow.DataStore, UserId, authorizationCode.State).ConfigureAwait(false);
@@ -120,7 +120,7 @@ namespace ServiceCensusCore.Controllers
             catch (Exception ex)
             {
                 MqEventLog.LogError(ex);
-                return Content("Error: " + ex, "text/plain");
+                return Content("Error: the Google sign-in could not be completed. See event log for more information.", "text/plain");
             }
 
         }

@@ -158,6 +158,8 @@ namespace ServiceCensusCore.Controllers
 
                 if (serviceResponse.Result)
                 {
+                    serviceResponse.Result = false;
+                    serviceResponse.Message = "Problems synchronizing devices. See event log for more information.";
                     MqEventLog.LogInformation("Directory Service opened, setting devices:" + (request.Devices == null ? "" : string.Join(",", request.Devices)) + " to OU:" + request.OU);
 
                     if(client.UpdateDevicesOU(request.Devices, request.OU))
@@ -201,6 +203,8 @@ namespace ServiceCensusCore.Controllers
 
                 if (serviceResponse.Result)
                 {
+                    serviceResponse.Result = false;
+                    serviceResponse.Message = "Problems synchronizing devices. See event log for more information.";
                     string lostOU = client.LostOU();
 
                     if (string.IsNullOrEmpty(lostOU))
@@ -312,8 +316,16 @@ namespace ServiceCensusCore.Controllers
 
             try
             {
-                await ChomeOSDevicesToXML();
-                await SyncUsers();
+                ActionResult devices = await ChomeOSDevicesToXML();
+                StandardResponse users = await SyncUsers();
+                if (!(devices is RedirectToRouteResult))
+                {
+                    ret = devices;
+                }
+                else if (!users.Result)
+                {
+                    ret = Json(new { success = false, match = false, message = users.Message }, JsonRequestBehavior.AllowGet);
+                }
 
             }
             catch (Exception ex)
@@ -327,7 +339,7 @@ namespace ServiceCensusCore.Controllers
         {
             MqEventLog.LogInformation("Updating device in Google:" + asset.ExternalID);
 
-            ActionResult ret = Json(new { success = true, match = false, message = "Sync done." }, JsonRequestBehavior.AllowGet);
+            ActionResult ret = Json(new { success = false, match = false, message = "Problems synchronizing devices. See event log for more information." }, JsonRequestBehavior.AllowGet);
 
             try
             {
@@ -339,12 +351,13 @@ namespace ServiceCensusCore.Controllers
                     GSuiteClient client = new GSuiteClient();
                     StandardResponse serviceResponse = await client.OpenDirectoryService(MqCensusSessionCore, this);
 
-                    if (serviceResponse.Result)
+                    if (serviceResponse.Result && client.UpdateDevice(asset))
                     {
-                        client.UpdateDevice(asset);
+                        ret = Json(new { success = true, match = false, message = "Sync done." }, JsonRequestBehavior.AllowGet);
                     }
 
                     client = null;
+                    MqCensusSessionCore.CloseSession();
                 }
             }
             catch (Exception ex)

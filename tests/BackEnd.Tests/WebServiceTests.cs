@@ -145,6 +145,11 @@ namespace BackEnd.Tests
             return Census.Open(_sessionFile).GetTable(name);
         }
 
+        private static object Success(ActionResult result)
+        {
+            return new RouteValueDictionary(((JsonResult)result).Data)["success"];
+        }
+
         private static ChromeOsDevice Device(string id)
         {
             return new DirectoryService(null).Chromeosdevices.List("my_customer").Execute().Chromeosdevices.Single(d => d.DeviceId == id);
@@ -168,6 +173,8 @@ namespace BackEnd.Tests
         {
             var answer = (ContentResult)await Callback(App + "AuthCallback/IndexAsync?error=access_denied", new FakeSession());
             Assert.StartsWith("Error: access_denied", answer.Content);
+            answer = (ContentResult)await Callback(App + "AuthCallback/IndexAsync?code=unknown&state=x", new FakeSession());
+            Assert.Equal("Error: the Google sign-in could not be completed. See event log for more information.", answer.Content);
         }
 
         [Fact]
@@ -195,7 +202,7 @@ namespace BackEnd.Tests
                 var moved = await gsuite.UpdateDevicesOU(new RequestSetDevicesOU { Devices = new[] { "cros-1004" }, OU = "/Sales" });
                 Assert.Equal("OUs updated", moved.Message);
                 Assert.Equal("/Sales", Device("cros-1004").OrgUnitPath);
-                Assert.Equal("", (await gsuite.UpdateDevicesOU(new RequestSetDevicesOU { Devices = new[] { "cros-1004" }, OU = "/Nowhere" })).Message);
+                Assert.False((await gsuite.UpdateDevicesOU(new RequestSetDevicesOU { Devices = new[] { "cros-1004" }, OU = "/Nowhere" })).Result);
                 Assert.Equal("/Sales", Device("cros-1004").OrgUnitPath);
             }
         }
@@ -208,11 +215,13 @@ namespace BackEnd.Tests
                 var gsuite = GSuite(await SignedIn());
                 Assert.Equal("OU updated", (await gsuite.OnLostDevices(new RequestSetDevicesOU { Devices = new[] { "cros-1003" } })).Message);
                 Assert.Equal("/Lost", Device("cros-1003").OrgUnitPath);
+                Assert.False((await gsuite.OnLostDevices(new RequestSetDevicesOU { Devices = new[] { "cros-none" } })).Result);
                 Setting("GSuiteLostOU", "");
                 try
                 {
                     Assert.Equal("Disabled", (await gsuite.OnLostDevices(new RequestSetDevicesOU { Devices = new[] { "cros-1002" } })).Message);
                     Assert.Equal("DISABLED", Device("cros-1002").Status);
+                    Assert.False((await gsuite.OnLostDevices(new RequestSetDevicesOU { Devices = new[] { "cros-none" } })).Result);
                 }
                 finally
                 {
@@ -228,9 +237,10 @@ namespace BackEnd.Tests
             using (Stub.Start())
             {
                 var gsuite = GSuite(await SignedIn());
-                await gsuite.UpdateDevice(new AssetBase { ExternalID = "cros-1001", AssetTag = "T-9", Location = "Mexico/HQ", UserName = "luis@example.com", Comments = "Checked" });
+                Assert.Equal(true, Success(await gsuite.UpdateDevice(new AssetBase { ExternalID = "cros-1001", AssetTag = "T-9", Location = "Mexico/HQ", UserName = "luis@example.com", Comments = "Checked" })));
                 var device = Device("cros-1001");
                 Assert.Equal(new[] { "T-9", "Mexico/HQ", "luis@example.com", "Checked" }, new[] { device.AnnotatedAssetId, device.AnnotatedLocation, device.AnnotatedUser, device.Notes });
+                Assert.Equal(false, Success(await gsuite.UpdateDevice(new AssetBase { ExternalID = "cros-none", AssetTag = "T-1" })));
             }
         }
 
@@ -250,8 +260,9 @@ namespace BackEnd.Tests
         {
             using (Stub.Start())
             {
+                Assert.IsType<RedirectResult>(await GSuite(new FakeContext(App + "GSuite/SyncAll")).SyncAll());
                 var context = await SignedIn();
-                await GSuite(context).SyncAll();
+                Assert.Equal(true, Success(await GSuite(context).SyncAll()));
                 Assert.Equal(4, Table("ChromeOSDevice").Rows.Count);
                 Assert.Equal(4, Table("UserAccount").Rows.Count);
                 Assert.True(GSuite(context).Reset().Result);
