@@ -155,6 +155,7 @@ namespace CallerElbetixService
         {
             string sTokenReturn = string.Empty;
             string json = string.Empty;
+            ChannelFactory<ElbetixServiceContract> factory = null;
 
             try
             {
@@ -168,7 +169,7 @@ namespace CallerElbetixService
                 serviceEndpoint.Behaviors.Add(new WebHttpBehavior());
 
                 MqEventLog.LogInformation("Set Endpoint");
-                var factory = new ChannelFactory<ElbetixServiceContract>(serviceEndpoint);
+                factory = new ChannelFactory<ElbetixServiceContract>(serviceEndpoint);
                 MqEventLog.LogInformation("Create Channel");
                 var proxy = factory.CreateChannel();
 
@@ -186,14 +187,16 @@ namespace CallerElbetixService
                 // tokens may be requested and the one returned is not the one logged.
                 MqEventLog.LogError(proxy.Token(json));
                 sTokenReturn = proxy.Token(json);
+                factory.Close();
             }
             catch (Exception ex)
             {
                 MqEventLog.LogError(ex.Message);
                 MqEventLog.LogError(ex.InnerException);
+                factory?.Abort();
             }
 
-            // The factory and channel are never closed here.
+            // Closing the factory closes the channel too; a failed call aborts them instead.
             return sTokenReturn;
         }
 
