@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Net;
 using System.Xml;
 using System.IO;
@@ -11,11 +12,11 @@ namespace DravaLio
     {
         /// <summary>
         /// Never throws: any failure in building, sending or reading is logged and the method
-        /// returns 0, so callers cannot tell a failed call from a zero rate.
+        /// returns NaN, which no answered rate is.
         /// </summary>
         public double GetUDIsConvRate(string sServiceBaseURL)
         {
-            double result = 0;
+            double result = double.NaN;
 
            string sURL = sServiceBaseURL;
 
@@ -32,13 +33,14 @@ namespace DravaLio
                 HttpWebRequest webRequest = CreateWebRequest(sURL, sMethodName);
                 InsertSoapEnvelopeIntoWebRequest(soapEnvelopeXml, webRequest);
 
-                WebResponse webResponse = webRequest.GetResponse();
+                using (WebResponse webResponse = webRequest.GetResponse())
+                {
+                    MqEventLog.LogInformation("Response Headers:" + webResponse.Headers, MqEventLog.EventLogLevel.Verbose); 
 
-                MqEventLog.LogInformation("Response Headers:" + webResponse.Headers, MqEventLog.EventLogLevel.Verbose); 
+                    Stream objResponse = webResponse.GetResponseStream();
 
-                Stream objResponse = webResponse.GetResponseStream();
-
-                result = GetRateFromResponse(objResponse);
+                    result = GetRateFromResponse(objResponse);
+                }
 
                 #endregion
 
@@ -115,8 +117,8 @@ namespace DravaLio
            
             #region sXMLResponse
 
-            // The reader and response are not disposed, so the connection is released only when
-            // they are collected.
+            // The reader is not disposed; the caller disposes the response, which releases the
+            // connection.
             StreamReader mStreamReader = new StreamReader(sXMLResponse);
             string sXMLReaderResult = mStreamReader.ReadToEnd();
 
@@ -149,9 +151,9 @@ namespace DravaLio
             #endregion
             #endregion
 
-            // Parsed with the current culture, so a reply like "6.5" reads differently where the
-            // comma is the decimal mark; any parse error ends in the catch and a zero result.
-            var rate = double.Parse(tasaValor.InnerText);
+            // The reply writes the rate with a dot whatever the culture; any parse error ends in
+            // the catch and a NaN result.
+            var rate = double.Parse(tasaValor.InnerText, CultureInfo.InvariantCulture);
 
             return rate;
             #endregion

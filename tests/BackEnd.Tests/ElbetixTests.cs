@@ -125,7 +125,17 @@ namespace BackEnd.Tests
             using (Stub.Start())
             {
                 Assert.Equal(7.25, new RendaLio().GetUDIsConvRate(Stub.Url + "/UDIs"));
-                Assert.Equal(0, new RendaLio().GetUDIsConvRate(Stub.Url + "/missing"));
+                Assert.True(double.IsNaN(new RendaLio().GetUDIsConvRate(Stub.Url + "/missing")));
+                var culture = Thread.CurrentThread.CurrentCulture;
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                try
+                {
+                    Assert.Equal(7.25, new RendaLio().GetUDIsConvRate(Stub.Url + "/UDIs"));
+                }
+                finally
+                {
+                    Thread.CurrentThread.CurrentCulture = culture;
+                }
             }
         }
     }
