@@ -76,8 +76,9 @@ namespace RecordImporter
                         if (!rule.MappedGroups.AllExternalGroupsAreOUs())
                         {
                             string extId = record.Get(UserAccount.DtsFields.ExternalID);
-                            // GetUserGroups returns null when the lookup throws or the response
-                            // has no groups. MappedGroups receives that null as it is.
+                            // GetUserGroups returns null when the response has no groups, and
+                            // MappedGroups receives that null as it is. When the lookup throws,
+                            // Groups keeps the value it already had.
                             groups = rule.MappedGroups.GetGroupsListFromExtGroups(GetUserGroups(extId));
                         }
 
@@ -378,7 +379,7 @@ namespace RecordImporter
 
         /// <summary>
         /// Returns the names of the directory groups the user belongs to, or null when the lookup
-        /// fails or finds none.
+        /// finds none; a failed lookup is logged and rethrown.
         /// </summary>
         private List<string> GetUserGroups(string userID)
         {
@@ -417,6 +418,7 @@ namespace RecordImporter
             catch (Exception ee)
             {
                 MqEventLog.LogError(ee);
+                throw;
             }
 
             MqEventLog.LogInformation($"{result}");
