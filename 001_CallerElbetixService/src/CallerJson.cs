@@ -90,16 +90,14 @@ namespace CallerElbetixService
             {
                 MqEventLog.LogError(ex.Message);
                 MqEventLog.LogError(ex.InnerException);
-                var currentExceptionToRef = ex;
 
                 var errorResponse = new StringBuilder();
                 var errorResponseData = "";
                 // Response is null for failures with no HTTP reply, such as DNS or connection
                 // errors; then only the message and inner exception are logged.
-                if (currentExceptionToRef.Response != null)
+                if (ex.Response != null)
                 {
-                    var responseToRef = currentExceptionToRef.Response;
-                    using (Stream stream = responseToRef.GetResponseStream())
+                    using (Stream stream = ex.Response.GetResponseStream())
                     {
                         var reader = new StreamReader(stream, Encoding.GetEncoding("utf-8"));
                         errorResponseData = reader.ReadToEnd();

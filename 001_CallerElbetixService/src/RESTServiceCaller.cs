@@ -17,8 +17,7 @@ namespace CallerElbetixService
         /// </summary>
         public R GetPostResponse<T, R>(string BaseUrl, string resource, T bodyPost, bool sendToken)
         {
-            R Response;
-            Response = default(R);
+            R Response = default(R);
             try
             {
                 MqEventLog.LogInformation("RESTServiceCaller.GetPostResponse<T,R> Posting to:\n" + BaseUrl + resource, MqEventLog.EventLogLevel.NEWLINE_BEFORE_AFTER);
@@ -144,9 +143,7 @@ namespace CallerElbetixService
                 // place.
                 if (response.status == 0)
                 {
-                    // The empty assignment is overwritten at once; the token ends up equal to
-                    // response.token, which may itself be null.
-                    SessionResources.Token = string.Empty;
+                    // The token ends up equal to response.token, which may itself be null.
                     SessionResources.Token = response.token;
 
                     return true;
