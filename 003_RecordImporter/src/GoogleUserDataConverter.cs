@@ -98,7 +98,7 @@ namespace RecordImporter
             }
         }
 
-        public List<MqCenCore.MappedField> RequiredMappedFields
+        public List<MappedField> RequiredMappedFields
         {
             get
             {
@@ -403,11 +403,11 @@ namespace RecordImporter
 
 
                 // Only the first page of results is read, and no page token is followed.
-                var groups1 = groupsReq.Execute();
-                if (groups1.GroupsValue != null)
+                var response = groupsReq.Execute();
+                if (response.GroupsValue != null)
                 {
                     groups = new List<string>();
-                    foreach (var item in groups1.GroupsValue)
+                    foreach (var item in response.GroupsValue)
                     {
                         groups.Add(item.Name);
                         result += "\n" + item.Name;
@@ -421,13 +421,13 @@ namespace RecordImporter
                 throw;
             }
 
-            MqEventLog.LogInformation($"{result}");
+            MqEventLog.LogInformation(result);
 
             return groups;
         }
         private string GetMainDomain()
         {
-            string result = $"Domains of Google account: " + _importRule.TenantID;
+            string result = "Domains of Google account: " + _importRule.TenantID;
             try
             {
                 // The domain list is fetched once per converter and cached in _mainDomain. If the
@@ -466,7 +466,7 @@ namespace RecordImporter
                 MqEventLog.LogError(ee);
             }
 
-            MqEventLog.LogInformation($"{result}");
+            MqEventLog.LogInformation(result);
 
             return _mainDomain;
         }
