@@ -25,17 +25,17 @@ namespace ServiceCensusCore.Controllers
             try
             {
                 ActionResult ret;
-                MqCensusSessionCore MqCensusSessionCore = new MqCensusSessionCore();
+                MqCensusSessionCore session = new MqCensusSessionCore();
                 VNLogonInfoFile info = new VNLogonInfoFile(VNLogonInfoFile.GetServiceLogonInfoFile());
 
-                MqCensusSessionCore.OpenTrustedSession(info.User, info.CenSessionFile, "TRUSTED_SESSION_KEY_PLACEHOLDER");
+                session.OpenTrustedSession(info.User, info.CenSessionFile, "TRUSTED_SESSION_KEY_PLACEHOLDER");
 
                 GSuiteClient client = new GSuiteClient();
-                StandardResponse serviceResponse = await client.OpenDirectoryService(MqCensusSessionCore, this);
+                StandardResponse serviceResponse = await client.OpenDirectoryService(session, this);
 
                 if (serviceResponse.Result)
                 {
-                    mobilesDevices = client.GetMobileDevicesForImport(MqCensusSessionCore, userName);
+                    mobilesDevices = client.GetMobileDevicesForImport(session, userName);
 
                     ret = Json(new { Success = true, Message = "Now you can close this window"}, JsonRequestBehavior.AllowGet);
                 }
@@ -44,7 +44,7 @@ namespace ServiceCensusCore.Controllers
                     ret = Redirect(serviceResponse.Redirect);
                 }
 
-                MqCensusSessionCore.CloseSession();
+                session.CloseSession();
                 return ret;
             }
             catch (Exception)
@@ -61,10 +61,10 @@ namespace ServiceCensusCore.Controllers
             {
                 MqEventLog.LogInformation("Starting synchronization with Google.");
                 
-                MqCensusSessionCore MqCensusSessionCore = new MqCensusSessionCore();
+                MqCensusSessionCore session = new MqCensusSessionCore();
                 VNLogonInfoFile info = new VNLogonInfoFile(VNLogonInfoFile.GetServiceLogonInfoFile());
 
-                MqCensusSessionCore.OpenTrustedSession(info.User, info.CenSessionFile, "TRUSTED_SESSION_KEY_PLACEHOLDER");
+                session.OpenTrustedSession(info.User, info.CenSessionFile, "TRUSTED_SESSION_KEY_PLACEHOLDER");
                 
                 StandardResponse serviceResponse = new StandardResponse() { Result = false, Redirect = "/connect/GSuite/NotEnabled.htm", Message = "Problems synchronizing devices. See event log for more information." };
 
@@ -73,13 +73,13 @@ namespace ServiceCensusCore.Controllers
                 if (!lsimulationMode)
                 {
                     GSuiteClient client = new GSuiteClient();
-                    serviceResponse = await client.OpenDirectoryService(MqCensusSessionCore, this);
+                    serviceResponse = await client.OpenDirectoryService(session, this);
 
                     if (serviceResponse.Result)
                     {
-                        client.SyncOUs(MqCensusSessionCore);
+                        client.SyncOUs(session);
 
-                        client.GetDevicesForImport(MqCensusSessionCore);
+                        client.GetDevicesForImport(session);
 
                         ret = RedirectToAction("IndexAsync", "GSuite");
                     }
@@ -91,8 +91,8 @@ namespace ServiceCensusCore.Controllers
                     client = null;
                 }
 
-                MqCensusSessionCore.CloseSession();
-                MqCensusSessionCore = null;
+                session.CloseSession();
+                session = null;
             }
             catch (Exception ex)
             {
@@ -148,13 +148,13 @@ namespace ServiceCensusCore.Controllers
 
             try
             {
-                MqCensusSessionCore MqCensusSessionCore = new MqCensusSessionCore();
+                MqCensusSessionCore session = new MqCensusSessionCore();
                 VNLogonInfoFile info = new VNLogonInfoFile(VNLogonInfoFile.GetServiceLogonInfoFile());
 
-                MqCensusSessionCore.OpenTrustedSession(info.User, info.CenSessionFile, "TRUSTED_SESSION_KEY_PLACEHOLDER");
+                session.OpenTrustedSession(info.User, info.CenSessionFile, "TRUSTED_SESSION_KEY_PLACEHOLDER");
 
                 GSuiteClient client = new GSuiteClient();
-                serviceResponse = await client.OpenDirectoryService(MqCensusSessionCore, this);
+                serviceResponse = await client.OpenDirectoryService(session, this);
 
                 if (serviceResponse.Result)
                 {
@@ -170,8 +170,8 @@ namespace ServiceCensusCore.Controllers
                     }
                 }
 
-                MqCensusSessionCore.CloseSession();
-                MqCensusSessionCore = null;
+                session.CloseSession();
+                session = null;
                 client = null;
             }
             catch (Exception ex)
@@ -193,13 +193,13 @@ namespace ServiceCensusCore.Controllers
                     return serviceResponse;
                 }
                 
-                MqCensusSessionCore MqCensusSessionCore = new MqCensusSessionCore();
+                MqCensusSessionCore session = new MqCensusSessionCore();
                 VNLogonInfoFile info = new VNLogonInfoFile(VNLogonInfoFile.GetServiceLogonInfoFile());
 
-                MqCensusSessionCore.OpenTrustedSession(info.User, info.CenSessionFile, "TRUSTED_SESSION_KEY_PLACEHOLDER");
+                session.OpenTrustedSession(info.User, info.CenSessionFile, "TRUSTED_SESSION_KEY_PLACEHOLDER");
 
                 GSuiteClient client = new GSuiteClient();
-                serviceResponse = await client.OpenDirectoryService(MqCensusSessionCore, this);
+                serviceResponse = await client.OpenDirectoryService(session, this);
 
                 if (serviceResponse.Result)
                 {
@@ -234,8 +234,8 @@ namespace ServiceCensusCore.Controllers
                     
                 }
 
-                MqCensusSessionCore.CloseSession();
-                MqCensusSessionCore = null;
+                session.CloseSession();
+                session = null;
                 client = null;
 
                 deviceGUID = null;
@@ -253,20 +253,20 @@ namespace ServiceCensusCore.Controllers
 
             try
             {
-                MqCensusSessionCore MqCensusSessionCore = new MqCensusSessionCore();
+                MqCensusSessionCore session = new MqCensusSessionCore();
                 VNLogonInfoFile info = new VNLogonInfoFile(VNLogonInfoFile.GetServiceLogonInfoFile());
 
-                MqCensusSessionCore.OpenTrustedSession(info.User, info.CenSessionFile, "TRUSTED_SESSION_KEY_PLACEHOLDER");
+                session.OpenTrustedSession(info.User, info.CenSessionFile, "TRUSTED_SESSION_KEY_PLACEHOLDER");
 
                 GSuiteClient client = new GSuiteClient();
 
-                client.Reset(MqCensusSessionCore);
+                client.Reset(session);
 
                 serviceResponse.Result = true;
                 serviceResponse.Redirect = "";
                 serviceResponse.Message = "";
 
-                MqCensusSessionCore.CloseSession();
+                session.CloseSession();
             }
             catch (Exception ex)
             {
@@ -282,25 +282,25 @@ namespace ServiceCensusCore.Controllers
             try
             {
                 
-                MqCensusSessionCore MqCensusSessionCore = new MqCensusSessionCore();
+                MqCensusSessionCore session = new MqCensusSessionCore();
                 VNLogonInfoFile info = new VNLogonInfoFile(VNLogonInfoFile.GetServiceLogonInfoFile());
 
-                MqCensusSessionCore.OpenTrustedSession(info.User, info.CenSessionFile, "TRUSTED_SESSION_KEY_PLACEHOLDER");
+                session.OpenTrustedSession(info.User, info.CenSessionFile, "TRUSTED_SESSION_KEY_PLACEHOLDER");
 
                 GSuiteClient client = new GSuiteClient();
-                serviceResponse = await client.OpenDirectoryService(MqCensusSessionCore, this);
+                serviceResponse = await client.OpenDirectoryService(session, this);
 
                 if (serviceResponse.Result)
                 {
-                    client.SyncUsers(MqCensusSessionCore);
+                    client.SyncUsers(session);
 
                     serviceResponse.Result = true;
                     serviceResponse.Redirect = "";
                     serviceResponse.Message = "";
                 }
 
-                MqCensusSessionCore.CloseSession();
-                MqCensusSessionCore = null;
+                session.CloseSession();
+                session = null;
                 client = null;
             }
             catch (Exception ex)
@@ -344,12 +344,12 @@ namespace ServiceCensusCore.Controllers
             try
             {
                 
-                MqCensusSessionCore MqCensusSessionCore = new MqCensusSessionCore();
+                MqCensusSessionCore session = new MqCensusSessionCore();
                 VNLogonInfoFile info = new VNLogonInfoFile(VNLogonInfoFile.GetServiceLogonInfoFile());
-                if (MqCensusSessionCore.OpenTrustedSession(info.User, info.CenSessionFile, "TRUSTED_SESSION_KEY_PLACEHOLDER"))
+                if (session.OpenTrustedSession(info.User, info.CenSessionFile, "TRUSTED_SESSION_KEY_PLACEHOLDER"))
                 {
                     GSuiteClient client = new GSuiteClient();
-                    StandardResponse serviceResponse = await client.OpenDirectoryService(MqCensusSessionCore, this);
+                    StandardResponse serviceResponse = await client.OpenDirectoryService(session, this);
 
                     if (serviceResponse.Result && client.UpdateDevice(asset))
                     {
@@ -357,7 +357,7 @@ namespace ServiceCensusCore.Controllers
                     }
 
                     client = null;
-                    MqCensusSessionCore.CloseSession();
+                    session.CloseSession();
                 }
             }
             catch (Exception ex)
