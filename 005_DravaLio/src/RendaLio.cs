@@ -18,8 +18,6 @@ namespace DravaLio
         {
             double result = double.NaN;
 
-           string sURL = sServiceBaseURL;
-
             // Sent as an empty SOAPAction header; the service is expected to route by the body
             // element alone.
             string sMethodName = "";
@@ -30,7 +28,7 @@ namespace DravaLio
                 XmlDocument soapEnvelopeXml = CreateSoapEnvelope();
                 // The envelope is built and parsed before any request is opened, so malformed XML
                 // fails without network traffic.
-                HttpWebRequest webRequest = CreateWebRequest(sURL, sMethodName);
+                HttpWebRequest webRequest = CreateWebRequest(sServiceBaseURL, sMethodName);
                 InsertSoapEnvelopeIntoWebRequest(soapEnvelopeXml, webRequest);
 
                 using (WebResponse webResponse = webRequest.GetResponse())
