@@ -36,11 +36,11 @@ namespace CallerElbetixService
         public void GetPOSTResponse(ref string sReturn, string sHeader, string sHeaderValue)
         {
             string content = string.Empty;
-            string sMsg = ConfigurationManager.AppSettings[Setting_ServerFESWS];
+            string sBaseURL = ConfigurationManager.AppSettings[Setting_ServerFESWS];
             // The setting is concatenated without a separator check, so it must not end in a slash
             // or the path gets a double slash. A missing setting gives a relative string and the
             // Uri constructor throws here, outside the try.
-            var serverURL = new Uri(sMsg + "/Token/TokenService/");
+            var serverURL = new Uri(sBaseURL + "/Token/TokenService/");
             try
             {
                 var CredentialsInstance = new Credentials { user = "exampleuser", password = @"<password>" };
@@ -131,10 +131,10 @@ namespace CallerElbetixService
                 using (var client = new WebClient())
                 {
                     client.Headers[HttpRequestHeader.ContentType] = "application/json";
-                    string sMsg = ConfigurationManager.AppSettings[Setting_ServerFESWS];
+                    string sBaseURL = ConfigurationManager.AppSettings[Setting_ServerFESWS];
                     // The body uses single quotes, which is not strict JSON; it only works if the
                     // server's parser accepts it.
-                    response = client.UploadString(sMsg + "/Token/TokenService/", "POST", "{'user':'sampleuser','password':'<password>'}");
+                    response = client.UploadString(sBaseURL + "/Token/TokenService/", "POST", "{'user':'sampleuser','password':'<password>'}");
                     MqEventLog.LogError(response);
                 }
                 MqEventLog.LogError(response);
@@ -157,12 +157,12 @@ namespace CallerElbetixService
 
             try
             {
-                string sMsg = ConfigurationManager.AppSettings[Setting_ServerFESWS];
+                string sBaseURL = ConfigurationManager.AppSettings[Setting_ServerFESWS];
 
                 MqEventLog.LogError("On Factory");
                 // WebHttpBehavior is what makes the channel send plain HTTP/REST requests instead
                 // of SOAP messages. The contract's UriTemplate adds the token path to the address.
-                var serviceEndpoint = new ServiceEndpoint(ContractDescription.GetContract(typeof(ElbetixServiceContract)), new WebHttpBinding(), new EndpointAddress(sMsg));
+                var serviceEndpoint = new ServiceEndpoint(ContractDescription.GetContract(typeof(ElbetixServiceContract)), new WebHttpBinding(), new EndpointAddress(sBaseURL));
                 MqEventLog.LogInformation("Set Behavior");
                 serviceEndpoint.Behaviors.Add(new WebHttpBehavior());
 
@@ -208,9 +208,9 @@ namespace CallerElbetixService
             try
             {
                 MqEventLog.LogError("On GetResponseRESTSharp");
-                string sMsg = ConfigurationManager.AppSettings[Setting_ServerFESWS];
+                string sBaseURL = ConfigurationManager.AppSettings[Setting_ServerFESWS];
                 
-                RestClient restClient = new RestClient(sMsg);
+                RestClient restClient = new RestClient(sBaseURL);
                 var restRequest = new RestRequest(Method.POST);
                 restRequest.Resource = "Token/TokenService/";
                 restRequest.RequestFormat = DataFormat.Json;
